@@ -12,7 +12,10 @@ public class ProgramTests
     {
         var dll = Path.Combine(AppContext.BaseDirectory, "Torritix.TechHub.Diagnostics.SubAgent.dll");
         var log = Path.Combine(KnownFolders.TorritixTechHubPlatformLogs, "DTP.Diagnostics.SubAgent", "DTP.Diagnostics.SubAgent.log");
-        File.Delete(log);
+        if (File.Exists(log))
+        {
+            File.Delete(log);
+        }
 
         using var process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\"") { RedirectStandardInput = true })!;
         process.StandardInput.Close();
